@@ -20,7 +20,7 @@ namespace Hampster_Raid
         /// The rectangle is built before update runs because update reads its Size to work out the
         /// centre offset.
         /// </summary>
-        public CollisionObject(Vector2 size, Vector2 position, Origins o)
+        public CollisionObject(Vector2 size, Vector2 position, Origins o = Origins.Center)
         {
             this.size = size;
             this.origin = o;

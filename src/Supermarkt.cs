@@ -261,7 +261,7 @@ namespace Hampster_Raid
             foreach (Item item in floorItems)
             {
                 if (player.CollisionObject.isTouching(item.CollisionObject) &&
-                    player.CollectedItems.Count < 40
+                    player.CollectedItems.Count + tempCollectedItems.Count < 40
                     && item.iscollectible)
                 {
                     item.AnimatedSprite.Origin =

@@ -1,0 +1,54 @@
+// Stand-in for MonoGame.Extended's BoxingViewportAdapter, written from the game's calls.
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace MonoGame.Extended.ViewportAdapters
+{
+    /// <summary>
+    /// Keeps a virtual screen at its aspect ratio inside the window, with black bars beside or
+    /// above and below it.
+    /// </summary>
+    public class BoxingViewportAdapter
+    {
+        private GraphicsDevice graphicsDevice;
+        private Viewport boxedViewport;
+
+        public int VirtualWidth { get; }
+        public int VirtualHeight { get; }
+
+        public BoxingViewportAdapter(GameWindow window, GraphicsDevice graphicsDevice, int virtualWidth, int virtualHeight)
+        {
+            this.graphicsDevice = graphicsDevice;
+            VirtualWidth = virtualWidth;
+            VirtualHeight = virtualHeight;
+            window.ClientSizeChanged += (sender, e) => reset();
+            reset();
+        }
+
+        /// <summary>
+        /// Fits the largest box of the virtual aspect ratio into the back buffer, centred.
+        /// Example: 1920x1080 in a 640x512 window gives a 640x360 box at (0, 76).
+        /// </summary>
+        private void reset()
+        {
+            PresentationParameters pp = graphicsDevice.PresentationParameters;
+            float scale = Math.Min((float)pp.BackBufferWidth / VirtualWidth, (float)pp.BackBufferHeight / VirtualHeight);
+            int width = (int)(VirtualWidth * scale + 0.5f);
+            int height = (int)(VirtualHeight * scale + 0.5f);
+            boxedViewport = new Viewport((pp.BackBufferWidth - width) / 2, (pp.BackBufferHeight - height) / 2, width, height);
+            graphicsDevice.Viewport = boxedViewport;
+        }
+
+        /// <summary>
+        /// Scale from virtual to viewport pixels. The box is fitted again first when the back
+        /// buffer no longer matches it (a changed back buffer resets the device's viewport).
+        /// </summary>
+        public Matrix GetScaleMatrix()
+        {
+            if (graphicsDevice.Viewport.Bounds != boxedViewport.Bounds)
+                reset();
+            return Matrix.CreateScale((float)boxedViewport.Width / VirtualWidth, (float)boxedViewport.Height / VirtualHeight, 1f);
+        }
+    }
+}
