@@ -66,14 +66,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A new round in play (status 2), as Space on the list screen starts it, after the keys of
-        /// an earlier test have been let go (the input handler sees a release three ticks late).
-        /// One frame has run: the cart stands at (100, 100), facing right.
+        /// A new round in play (status 2), as Space on the list screen starts it. Keys held by an
+        /// earlier test are let go first (the input handler sees it three ticks late), and its
+        /// bounce block and drift run out (resetgame leaves them). One frame has run: the cart
+        /// stands at (100, 100), facing right.
         /// </summary>
         public void Play()
         {
-            Frames(4);
             Priv.Set(this, "status", 2);
+            resetgame();
+            Frames(10);
+            while (Priv.Get<float>(Player, "isDrifting") > 0)
+                Frame();
             resetgame();
             Frame();
         }

@@ -247,7 +247,7 @@ namespace Game.Tests
             fixture.Run(game =>
             {
                 game.Play();
-                GameStats.score = 8888;
+                GameStats.score = 888888888;
                 GameStats.timeleft = 20;
                 game.Frame();
                 Assert.False(GameStats.gameover);
@@ -269,7 +269,7 @@ namespace Game.Tests
                 int width = game.GraphicsDevice.Viewport.Width;
                 List<int> columns = Enumerable.Range(0, band.Length).Where(i => band[i].R < 100).Select(i => i % width).ToList();
                 Assert.NotEmpty(columns);
-                Assert.InRange(columns.Average(), width / 2 - width / 40, width / 2 + width / 40);
+                Assert.InRange(columns.Average(), width / 2 - width / 80, width / 2 + width / 80);
             });
         }
 
