@@ -14,8 +14,8 @@ namespace MonoGame.Extended.ViewportAdapters
         private GraphicsDevice graphicsDevice;
         private Viewport boxedViewport;
 
-        public int VirtualWidth { get; }
-        public int VirtualHeight { get; }
+        internal int VirtualWidth { get; }
+        internal int VirtualHeight { get; }
 
         public BoxingViewportAdapter(GameWindow window, GraphicsDevice graphicsDevice, int virtualWidth, int virtualHeight)
         {
@@ -44,7 +44,7 @@ namespace MonoGame.Extended.ViewportAdapters
         /// Scale from virtual to viewport pixels. The box is fitted again first when the back
         /// buffer no longer matches it (a changed back buffer resets the device's viewport).
         /// </summary>
-        public Matrix GetScaleMatrix()
+        internal Matrix GetScaleMatrix()
         {
             if (graphicsDevice.Viewport.Bounds != boxedViewport.Bounds)
                 reset();

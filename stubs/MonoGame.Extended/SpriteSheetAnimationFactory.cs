@@ -28,9 +28,9 @@ namespace MonoGame.Extended.Animations.SpriteSheets
     /// </summary>
     public class SpriteSheetAnimationData
     {
-        public int[] FrameIndices { get; }
-        public float FrameDuration { get; }
-        public bool IsLooping { get; }
+        internal int[] FrameIndices { get; }
+        internal float FrameDuration { get; }
+        internal bool IsLooping { get; }
 
         public SpriteSheetAnimationData(int[] frameIndices, float frameDuration, bool isLooping)
         {

@@ -22,7 +22,7 @@ namespace MonoGame.Extended.TextureAtlases
                 this.regions.Add(new TextureRegion2D(texture, bounds));
         }
 
-        public TextureRegion2D this[int index]
+        internal TextureRegion2D this[int index]
         {
             get { return regions[index]; }
         }
@@ -39,7 +39,7 @@ namespace MonoGame.Extended.TextureAtlases
         public int Height { get { return Bounds.Height; } }
         public Vector2 Size { get { return new Vector2(Bounds.Width, Bounds.Height); } }
 
-        public TextureRegion2D(Texture2D texture, Rectangle bounds)
+        internal TextureRegion2D(Texture2D texture, Rectangle bounds)
         {
             Texture = texture;
             Bounds = bounds;
