@@ -17,12 +17,13 @@ namespace MonoGame.Extended.ViewportAdapters
         internal int VirtualWidth { get; }
         internal int VirtualHeight { get; }
 
+        /// <param name="window">the game's window; a resize changes the back buffer, which
+        /// GetScaleMatrix sees</param>
         public BoxingViewportAdapter(GameWindow window, GraphicsDevice graphicsDevice, int virtualWidth, int virtualHeight)
         {
             this.graphicsDevice = graphicsDevice;
             VirtualWidth = virtualWidth;
             VirtualHeight = virtualHeight;
-            window.ClientSizeChanged += (sender, e) => reset();
             reset();
         }
 
@@ -41,8 +42,9 @@ namespace MonoGame.Extended.ViewportAdapters
         }
 
         /// <summary>
-        /// Scale from virtual to viewport pixels. The box is fitted again first when the back
-        /// buffer no longer matches it (a changed back buffer resets the device's viewport).
+        /// Scale from virtual to viewport pixels. The box is fitted again first when the device's
+        /// viewport is no longer the box: a changed back buffer (window resized, full screen)
+        /// resets it to the whole back buffer.
         /// </summary>
         internal Matrix GetScaleMatrix()
         {

@@ -18,10 +18,10 @@ namespace Game.Tests
     public class JobTests
     {
         // The flat colours of the placeholder art under src/Content/TestGFX.
-        internal static readonly Color TitleColour = new Color(0x30, 0x50, 0xa0);
-        internal static readonly Color ListColour = new Color(0xa0, 0xc0, 0x60);
-        internal static readonly Color ScoreColour = new Color(0xf0, 0xe8, 0xc0);
-        internal static readonly Color CartColour = new Color(0xe0, 0xa0, 0x40);
+        private static readonly Color TitleColour = new Color(0x30, 0x50, 0xa0);
+        private static readonly Color ListColour = new Color(0xa0, 0xc0, 0x60);
+        private static readonly Color ScoreColour = new Color(0xf0, 0xe8, 0xc0);
+        private static readonly Color CartColour = new Color(0xe0, 0xa0, 0x40);
 
         private GameFixture fixture;
 
