@@ -9,6 +9,7 @@ namespace Hampster_Raid
         Vector2 positon;
         Vector2 size;
         Rectangle boundingBox;
+        Texture2D texture;
 
         public Rectangle BoundingBox
         {
@@ -51,7 +52,9 @@ namespace Hampster_Raid
 
         public void drawBoundingBox(GraphicsDevice gd, SpriteBatch sb)
         {
-            Texture2D texture = new Texture2D(gd, boundingBox.Width, boundingBox.Height);
+            // The last call's texture is released first: the box's size can change between calls.
+            texture?.Dispose();
+            texture = new Texture2D(gd, boundingBox.Width, boundingBox.Height);
             Color[] data = new Color[boundingBox.Width * boundingBox.Height];
 
             for (int i = 0; i < data.Length; i++)

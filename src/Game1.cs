@@ -433,10 +433,11 @@ namespace Hampster_Raid
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Escape))
                 Exit();
 
-            // Checked every frame while Alt and Enter are held, so holding them toggles fullscreen
-            // repeatedly. The back buffer is set to the full display size before the toggle.
+            // Toggles once, on the frame Enter goes down while Alt is held; ksold is still the last
+            // frame's keyboard here. The back buffer is set to the full display size before the
+            // toggle.
             if (Keyboard.GetState().IsKeyDown(Keys.LeftAlt))
-                if (Keyboard.GetState().IsKeyDown(Keys.Enter))
+                if (Keyboard.GetState().IsKeyDown(Keys.Enter) && ksold.IsKeyUp(Keys.Enter))
                 {
                     _graphics.PreferredBackBufferWidth = (GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Width);
                     _graphics.PreferredBackBufferHeight = (GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height);

@@ -91,31 +91,35 @@ namespace Hampster_Raid
             animatedSprite.Update(deltaTime);
 
             // Steps toward the target only while the remaining delta still has the sign recorded
-            // in targetCompare. If movespeed does not divide the delta, the last step overshoots
-            // by up to movespeed - 1 and movement then stops with a nonzero remainder. A delta of
-            // 10 at speed 4 moves 12.
+            // in targetCompare. The last step is cut to what remains, so the item stops on the
+            // target with no remainder and takes the next moveItem. A delta of 10 at speed 4 moves
+            // 4, 4, 2.
             if (targetDelta.X > 0 && targetCompare.X > 0)
             {
-                position.X += movespeed;
-                targetDelta.X -= movespeed;
+                float step = Math.Min(movespeed, targetDelta.X);
+                position.X += step;
+                targetDelta.X -= step;
             }
 
             else if (targetDelta.X < 0 && targetCompare.X < 0)
             {
-                position.X -= movespeed;
-                targetDelta.X += movespeed;
+                float step = Math.Min(movespeed, -targetDelta.X);
+                position.X -= step;
+                targetDelta.X += step;
             }
 
             if (targetDelta.Y > 0 && targetCompare.Y > 0)
             {
-                position.Y += movespeed;
-                targetDelta.Y -= movespeed;
+                float step = Math.Min(movespeed, targetDelta.Y);
+                position.Y += step;
+                targetDelta.Y -= step;
             }
 
             else if (targetDelta.Y < 0 && targetCompare.Y < 0)
             {
-                position.Y -= movespeed;
-                targetDelta.Y += movespeed;
+                float step = Math.Min(movespeed, -targetDelta.Y);
+                position.Y -= step;
+                targetDelta.Y += step;
             }
 
             // Keeps the collision box at the position after this frame's move.

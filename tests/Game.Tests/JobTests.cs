@@ -173,6 +173,13 @@ namespace Game.Tests
                 game.Frames(10);
                 for (int i = 0; i < thrown.Count; i++)
                     Assert.InRange(Math.Abs(thrown[i].Position.Y - start[i]), 100, 250);
+
+                // Landed goods take the next throw, as in a later round.
+                List<Vector2> landed = thrown.Select(i => i.Position).ToList();
+                thrown.ForEach(i => i.moveItem(new Vector2(-10, 180)));
+                game.Frames(10);
+                for (int i = 0; i < thrown.Count; i++)
+                    Assert.Equal(landed[i] + new Vector2(-10, 180), thrown[i].Position);
             });
         }
 
@@ -308,7 +315,8 @@ namespace Game.Tests
                 Priv.Set(game, "_suppressDraw", false);
 
                 GraphicsDeviceManager graphics = (GraphicsDeviceManager)game.Services.GetService(typeof(IGraphicsDeviceManager));
-                game.Frame(Keys.LeftAlt, Keys.Enter);
+                // Held for two frames, it toggles once.
+                game.Frames(2, Keys.LeftAlt, Keys.Enter);
                 try
                 {
                     Assert.True(graphics.IsFullScreen);
@@ -316,6 +324,7 @@ namespace Game.Tests
                 }
                 finally
                 {
+                    game.Frame();
                     game.Frame(Keys.LeftAlt, Keys.Enter);
                     graphics.PreferredBackBufferWidth = display().X / 2;
                     graphics.PreferredBackBufferHeight = display().Y / 2;

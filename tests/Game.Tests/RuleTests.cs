@@ -133,8 +133,8 @@ namespace Game.Tests
                 item.moveItem(new Vector2(0, 500));
                 for (int i = 0; i < 5; i++)
                     item.updateAnimation(0, 25);
-                Assert.Equal(new Vector2(75, -50), item.Position);
-                Assert.Equal(new Point(75 - 16, -50 - 16), item.CollisionObject.BoundingBox.Location);
+                Assert.Equal(new Vector2(60, -30), item.Position);
+                Assert.Equal(new Point(60 - 16, -30 - 16), item.CollisionObject.BoundingBox.Location);
             });
         }
 
