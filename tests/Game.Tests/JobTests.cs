@@ -152,7 +152,9 @@ namespace Game.Tests
             fixture.Run(game =>
             {
                 game.Play();
-                ShopInterieur shelf = game.Shelves.First(s => s.ContainedItems.Count >= 10);
+                // Below the first row, so that goods thrown up stay clear of the cart parked at
+                // (100, 100) below.
+                ShopInterieur shelf = game.Shelves.First(s => s.ContainedItems.Count >= 10 && s.Position.Y >= 800);
                 List<Item> before = new List<Item>(shelf.ContainedItems);
                 List<float> rotations = before.Select(i => i.Rotation).ToList();
 
