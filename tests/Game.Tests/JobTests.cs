@@ -12,7 +12,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// One test a job of the game (J1-J10), each through the running Game1.
+    /// One test for each job of the game, each through the running Game1.
     /// </summary>
     [Collection("game")]
     public class JobTests
@@ -37,7 +37,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_StartOpensResizableHalfDisplayWindowOnTitleWithLoopingSong()
+        public void StartOpensResizableHalfDisplayWindowOnTitleWithLoopingSong()
         {
             fixture.Run(game =>
             {
@@ -53,7 +53,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_SpaceStepsFromTitleToListToPlay()
+        public void SpaceStepsFromTitleToListToPlay()
         {
             fixture.Run(game =>
             {
@@ -78,7 +78,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_ArrowKeysDriveTheCartThreeTicksLateAndTheCameraFollows()
+        public void ArrowKeysDriveTheCartThreeTicksLateAndTheCameraFollows()
         {
             fixture.Run(game =>
             {
@@ -115,7 +115,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_MarketHasFloorWallsAndStockedShelvesAndWallsBounceTheCart()
+        public void MarketHasFloorWallsAndStockedShelvesAndWallsBounceTheCart()
         {
             fixture.Run(game =>
             {
@@ -147,7 +147,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_CrashIntoShelfShakesGoodsAndThrowsSomeThatSlideOut()
+        public void CrashIntoShelfShakesGoodsAndThrowsSomeThatSlideOut()
         {
             fixture.Run(game =>
             {
@@ -191,7 +191,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J6_DrivingOverGoodsCollectsThemUpToFortyAndTheHudCounts()
+        public void DrivingOverGoodsCollectsThemUpToFortyAndTheHudCounts()
         {
             fixture.Run(game =>
             {
@@ -223,7 +223,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J7_TouchingCheckoutFromLeftCashesInEveryItemsScore()
+        public void TouchingCheckoutFromLeftCashesInEveryItemsScore()
         {
             fixture.Run(game =>
             {
@@ -251,7 +251,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J8_CountdownEndsInScoreScreenAndFreezesPlay()
+        public void CountdownEndsInScoreScreenAndFreezesPlay()
         {
             fixture.Run(game =>
             {
@@ -283,7 +283,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_SpaceOnScoreScreenStartsNewRoundWithNewMarketAndSameGoods()
+        public void SpaceOnScoreScreenStartsNewRoundWithNewMarketAndSameGoods()
         {
             fixture.Run(game =>
             {
@@ -307,7 +307,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_EscapeQuitsAndAltEnterTogglesFullScreen()
+        public void EscapeQuitsAndAltEnterTogglesFullScreen()
         {
             fixture.Run(game =>
             {
