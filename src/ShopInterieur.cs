@@ -64,7 +64,7 @@ namespace Hampster_Raid
                 // The item's position is set even when the shelf is full. The layout is a grid of
                 // 10 columns, 32 pixels wide and 35 high, starting at the sprite's top-left corner
                 // plus 16; item 13 sits at (96, 35) plus that origin.
-                item.Position = new Vector2(((containedItems.Count % 10) * 32), (int)(containedItems.Count / 10) * 35) + (position - new Vector2(animatedSprite.TextureRegion.Width / 2, animatedSprite.TextureRegion.Height / 2)) + new Vector2(16, 16);
+                item.Position = new Vector2(((containedItems.Count % 10) * 32), (containedItems.Count / 10) * 35) + (position - new Vector2(animatedSprite.TextureRegion.Width / 2, animatedSprite.TextureRegion.Height / 2)) + new Vector2(16, 16);
                 containedItems.Add(item);
             }
         }
