@@ -63,7 +63,7 @@ namespace Hampster_Raid
                 while (timedActions.Count > 0)
                 {
                     TimedAction cTimedAction = timedActions.Dequeue();
-                    if (cTimedAction.TimeMS <= currentTick)
+                    if (cTimedAction.DueTick <= currentTick)
                     {
                         // Only the delayed state drives the actions, so a press or release takes
                         // effect three ticks after it is seen.
@@ -88,8 +88,7 @@ namespace Hampster_Raid
                     inputActions[e.Key]();
             }
 
-            // Counts calls to processInput, not milliseconds, so TimedAction.TimeMS holds a tick
-            // number.
+            // Counts calls to processInput; TimedAction.DueTick is a value of this count.
             currentTick++;
         }
 
@@ -173,29 +172,29 @@ namespace Hampster_Raid
         private class TimedAction
         {
             /// <summary>
-            /// Holds a tick count from InputHandler.currentTick, not a time in milliseconds.
+            /// The InputHandler.currentTick from which the action takes effect.
             /// </summary>
-            private int timeMS;
+            private int dueTick;
             private string action;
             private bool isOn;
 
-            public TimedAction(int time, string action, bool isOn)
+            public TimedAction(int dueTick, string action, bool isOn)
             {
-                TimeMS = time;
+                DueTick = dueTick;
                 Action = action;
                 IsOn = isOn;
             }
 
-            public int TimeMS
+            public int DueTick
             {
                 get
                 {
-                    return timeMS;
+                    return dueTick;
                 }
 
                 set
                 {
-                    timeMS = value;
+                    dueTick = value;
                 }
             }
 
